@@ -62,8 +62,10 @@ public static class Program
 		Console.WriteLine("frame " + Time.frameCount);
 		foreach (var (text, position, fontStyle) in GUI.labels)
 			Console.WriteLine($"label \"{text.Replace("\n", "\\n")}\" at ({position.x}, {position.y})" + (fontStyle == FontStyle.Bold ? " bold" : ""));
-		foreach (var o in Engine.scene.Where(o => o.activeInHierarchy && o.GetComponent<Renderer>() && o.GetComponent<Renderer>().enabled))
-			Console.WriteLine("shows " + o.name + " at " + o.transform.position);
+		foreach (var o in Engine.scene.Where(o => o.activeInHierarchy && o.GetComponent<Renderer>() && o.GetComponent<Renderer>().enabled)) {
+			var sheet = o.GetComponent<AnimateTiledTexture>();
+			Console.WriteLine($"shows {o.name} at {o.transform.position} scale {o.transform.localScale.x:0.###}" + (sheet ? " frame " + sheet.index : ""));
+		}
 	}
 
 	static void BuildLevel()
@@ -120,7 +122,7 @@ public static class Program
 			script.style2 = new GUIStyle();
 			script.name = player.name;
 			script.GUIposX = 40 + 200 * i;
-			script.GUIposY = 20;
+			script.GUIposY = 60;
 			script.input = 2 + i;
 			script.alt_input = i % 2;
 		}
