@@ -93,12 +93,13 @@ namespace UnityEngine
 			normal = point = Vector3.zero;
 			Rigidbody bodyA = Moving(a), bodyB = Moving(b);
 			float shareA = bodyA == null ? 0 : 1 / bodyA.mass, shareB = bodyB == null ? 0 : 1 / bodyB.mass;
+			if (shareA + shareB == 0) return false;
 			Vector3 gap = a.transform.position - b.transform.position;
 			int axis = 0;
 			float depth = float.MaxValue;
 			for (int k = 0; k < 3; k++) {
 				float overlap = (a.size[k] + b.size[k]) / 2 - Math.Abs(gap[k]);
-				if (overlap <= 0 || shareA + shareB == 0) return false;
+				if (overlap <= 0) return false;
 				if (overlap < depth) { depth = overlap; axis = k; }
 			}
 			normal[axis] = gap[axis] < 0 ? -1 : 1;
