@@ -62,7 +62,7 @@ public static class Program
 		Console.WriteLine("frame " + Time.frameCount);
 		foreach (var (text, position, fontStyle) in GUI.labels)
 			Console.WriteLine($"label \"{text.Replace("\n", "\\n")}\" at ({position.x}, {position.y})" + (fontStyle == FontStyle.Bold ? " bold" : ""));
-		foreach (var o in Engine.scene.Where(o => o.activeInHierarchy && o.GetComponent<Renderer>() && o.GetComponent<Renderer>().enabled)) {
+		foreach (var o in Engine.scene.Where(o => o.GetComponent<Renderer>()?.isVisible == true)) {
 			var sheet = o.GetComponent<AnimateTiledTexture>();
 			Console.WriteLine($"shows {o.name} at {o.transform.position} scale {o.transform.localScale.x:0.###}" + (sheet ? " frame " + sheet.index : ""));
 		}
