@@ -37,8 +37,7 @@ public class Coin : MonoBehaviour {
 			countdown = longdelay;
 		}
 		else if (renderer.enabled){
-			transform
-			        .renderer.enabled = false;
+			transform.renderer.enabled = false;
 			countdown = delay;
 		}
 		}

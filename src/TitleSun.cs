@@ -31,7 +31,7 @@ public class TitleSun : MonoBehaviour
 			transform.localScale *= 1 + scale;
 			
 			// Rain increases steadily once play starts.
-			droplets.emissionRate = droplets.emissionRate += 0.0003f;
+			droplets.emissionRate += 0.0003f;
 			
 		}
 		
