@@ -35,7 +35,7 @@ public class AnimateTiledTexture : MonoBehaviour {
 				index = start;
 			}
 			// Index 3 with 2 columns and 2 rows gives offset (0.5, 0.5).
-			Vector2 offset = new Vector2 (((float)index / (float)columns) - index/columns, (float)(index/columns) / (float)rows);
+			Vector2 offset = new Vector2 (((float)index / columns) - index/columns, (float)(index/columns) / rows);
 			renderer.sharedMaterial.SetTextureOffset ("_MainTex", offset);
 			
 		}

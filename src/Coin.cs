@@ -52,7 +52,7 @@ public class Coin : MonoBehaviour {
 		// Labels are laid out for 800x600 and scaled to the actual screen.
 		float width = (Screen.width / 800f);
 		float height = (Screen.height / 600f);        
-    		GUI.matrix = Matrix4x4.TRS (new Vector3(0,0,0), Quaternion.identity, new Vector3(width, height, 1f));
+    		GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.identity, new Vector3(width, height, 1f));
 		
 		GUI.Label(new Rect (150, 340, 0, 0), "Art: Jane Doe\nCode: John Roe\nAudio: Alex Smith",credits_style);
 		GUI.Label(new Rect (600, 320, 0, 0), "Voice Acting: \nSam Lee\nPat Gray\nJohn Roe\nJane Doe",credits_style2);
@@ -62,7 +62,7 @@ public class Coin : MonoBehaviour {
 		{
 			float width = (Screen.width / 800f);
 			float height = (Screen.height / 600f);        
-    		GUI.matrix = Matrix4x4.TRS (new Vector3(0,0,0), Quaternion.identity, new Vector3(width, height, 1f));
+    		GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.identity, new Vector3(width, height, 1f));
 			
 			GUI.Label(new Rect(400, 200, 0, 0), "TOTAL SCORE:\n" + Player.totalscore + "$",style);
 		}
