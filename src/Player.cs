@@ -64,7 +64,7 @@ public class Player : MonoBehaviour
 		float ratiox = Screen.width / 800.0f;
    		float ratioy = Screen.height    / 600.0f;
 
-   		GUI.matrix = Matrix4x4.TRS (new Vector3(0, 0, 0), Quaternion.identity,
+   		GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.identity,
                          new Vector3 (ratiox, ratioy, 1));
 		
 		if (scored > 0) {
@@ -82,7 +82,7 @@ public class Player : MonoBehaviour
 		
 		if (lostcoin < 30) {
 				
-				GUI.Label (new Rect (GUIposX, GUIposY - 30 - lostcoin, 0, 0), "    -" + 1, style);
+				GUI.Label (new Rect (GUIposX, GUIposY - 30 - lostcoin, 0, 0), "    -1", style);
 		}
 		
 		if (!above && !gameover) {	
@@ -114,7 +114,6 @@ public class Player : MonoBehaviour
 				spawnlist = new Queue<GameObject>(); 
 		}
 		
-		queuetimer = 0;
 		gameover = false;
 		gamestart = true;
 			
@@ -154,7 +153,7 @@ public class Player : MonoBehaviour
 	{	
 		
 		// Tilts the parachute by 40 degrees per unit of horizontal velocity.
-		transform.GetChild(1).gameObject.transform.rotation = Quaternion.Euler(new Vector3(270 - GetComponent<Rigidbody>().velocity.x * 40,-90,90));
+		transform.GetChild(1).rotation = Quaternion.Euler(new Vector3(270 - GetComponent<Rigidbody>().velocity.x * 40,-90,90));
 		
 		if (frame != Time.frameCount) {
 				frame = Time.frameCount;
@@ -250,7 +249,7 @@ public class Player : MonoBehaviour
 			
 			if (!sliding) sprite.transform.localScale = new Vector3(-1.275f,1.275f,1.275f);
 			
-			transform.GetChild(1).transform.localScale = new Vector3(-2.525f,2.525f,2.525f);
+			transform.GetChild(1).localScale = new Vector3(-2.525f,2.525f,2.525f);
 			
 		} else if (InputManager.inputDevices[input].GetAxisRaw(AxisType.Horizontal) > 0.25f)
 		{
@@ -258,7 +257,7 @@ public class Player : MonoBehaviour
 			
 			if (!sliding) sprite.transform.localScale = new Vector3(1.275f,1.275f,1.275f);
 			
-			transform.GetChild(1).transform.localScale = new Vector3(2.525f,2.525f,2.525f);
+			transform.GetChild(1).localScale = new Vector3(2.525f,2.525f,2.525f);
 		
 		} else
 		{			
@@ -474,11 +473,10 @@ public class Player : MonoBehaviour
 		
 		Vector3 tangent = Vector3.Cross(normal,Vector3.back).normalized;
 		
-		// This local speed shadows the field.
-		float speed = movement - Vector3.Dot(tangent, colli.relativeVelocity);
+		float mismatch = movement - Vector3.Dot(tangent, colli.relativeVelocity);
 		
-		float sign = Mathf.Sign(speed);
-		float value = Mathf.Abs(speed);
+		float sign = Mathf.Sign(mismatch);
+		float value = Mathf.Abs(mismatch);
 		
 		Vector3 push = Vector3.zero;
 		
@@ -488,7 +486,7 @@ public class Player : MonoBehaviour
 		
 		} else
 		{
-			push = tangent * speed;			
+			push = tangent * mismatch;			
 		}
 
 		
